@@ -8,7 +8,7 @@ using ProcurementManagment;
 // loading the shipped schema there first.
 Connection.connectionString = args[0];
 frmFrontClass.group = "Store";
-frmFrontClass.user = "Asad";
+frmFrontClass.user = "clerk";
 Connection.open();
 Console.WriteLine("connection: " + Connection.conObject.State);
 Connection.executeQueryWithoutDateCheck(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "schema.sql")));
@@ -19,7 +19,7 @@ Console.WriteLine("purchase on 31-Jan-2020: " + Connection.executeNonQuery("inse
 foreach (DataRow row in Connection.executeQuery("select item, purchaseDate from purchase").Rows)
     Console.WriteLine("purchase: " + string.Join(", ", row.ItemArray));
 Console.WriteLine("purchases: " + Connection.executeScalarQuery("select count(*) from purchase"));
-Connection.executeQueryWithoutDateCheck("insert into userRights values ('Purchase', 'Group', 'Store', 'Allow'), ('Purchase', 'User', 'Asad', 'ReadOnly')");
+Connection.executeQueryWithoutDateCheck("insert into userRights values ('Purchase', 'Group', 'Store', 'Allow'), ('Purchase', 'User', 'clerk', 'ReadOnly')");
 Console.WriteLine("permission for Purchase: " + Connection.getPermission("Purchase"));
 Console.WriteLine("permission for Closing: " + Connection.getPermission("Closing"));
 Console.WriteLine("update password: " + Connection.getUpdatePass());

@@ -87,8 +87,8 @@ public class ConnectionTests
     public void PermissionIsTheUserRowOverTheGroupRowElseDeny()
     {
         frmFrontClass.group = "Store's";
-        frmFrontClass.user = "Asad";
-        executeQueryWithoutDateCheck("insert into userRights values ('Purchase', 'Group', 'Store''s', 'Allow'), ('Issue', 'Group', 'Store''s', 'Allow'), ('Issue', 'User', 'Asad', 'ReadOnly')");
+        frmFrontClass.user = "clerk";
+        executeQueryWithoutDateCheck("insert into userRights values ('Purchase', 'Group', 'Store''s', 'Allow'), ('Issue', 'Group', 'Store''s', 'Allow'), ('Issue', 'User', 'clerk', 'ReadOnly')");
         Assert.Equal("Allow", getPermission("Purchase"));
         Assert.Equal("ReadOnly", getPermission("Issue"));
         Assert.Equal("Deny", getPermission("Closing"));

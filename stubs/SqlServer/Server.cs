@@ -88,8 +88,9 @@ public static class Server
         SqliteCommand command = database.CreateCommand();
         if (!rpc)
             command.CommandText = Encoding.Unicode.GetString(request, headersLength, request.Length - headersLength);
-        // sp_executesql by id and option flags; then the statement, its declarations and the values.
-        reader.BaseStream.Position = headersLength + 6;
+        else
+            // sp_executesql by id and option flags; then the statement, its declarations and the values.
+            reader.BaseStream.Position = headersLength + 6;
         for (int i = 0; rpc && reader.BaseStream.Position < request.Length; i++)
         {
             string name = new string(reader.ReadChars(reader.ReadByte()));
