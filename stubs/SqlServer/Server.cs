@@ -127,8 +127,13 @@ public static class Server
                         reply.Write((byte)0xD1);
                         for (int i = 0; i < rows.FieldCount; i++)
                         {
-                            byte[] value = Encoding.Unicode.GetBytes(rows.IsDBNull(i) ? "" : rows.GetString(i));
-                            reply.Write((ushort)(rows.IsDBNull(i) ? 0xFFFF : value.Length));
+                            if (rows.IsDBNull(i))
+                            {
+                                reply.Write((ushort)0xFFFF);
+                                continue;
+                            }
+                            byte[] value = Encoding.Unicode.GetBytes(rows.GetString(i));
+                            reply.Write((ushort)value.Length);
                             reply.Write(value);
                         }
                     }
