@@ -66,8 +66,10 @@ namespace ProcurementManagment
                     retVal = cmdObject.ExecuteNonQuery();
                 }
             }
-            catch
-            { }
+            catch (Exception ex)
+            {
+                Console.Write(ex.Message);
+            }
             return retVal;
         }
 

@@ -61,10 +61,21 @@ public class ConnectionTests
     }
 
     [Fact]
-    public void FailingStatementsGiveMinusOne()
+    public void FailingStatementsGiveMinusOneAndWriteTheCause()
     {
-        Assert.Equal(-1, executeNonQuery("insert into missingTable values (1)"));
-        Assert.Equal(-1, executeQueryWithoutDateCheck("insert into missingTable values (1)"));
+        TextWriter console = Console.Out;
+        StringWriter written = new StringWriter();
+        Console.SetOut(written);
+        try
+        {
+            Assert.Equal(-1, executeNonQuery("insert into missingTable values (1)"));
+            Assert.Contains("missingTable", written.ToString());
+            Assert.Equal(-1, executeQueryWithoutDateCheck("insert into missingTable values (1)"));
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
     }
 
     [Fact]
