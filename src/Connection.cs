@@ -78,18 +78,18 @@ namespace ProcurementManagment
             bool failDate = false;
             // Matches day, separator, word or number, separator, four-digit year, such as
             // 05-Jan-2020 or 5/1/2020; other date forms pass unchecked.
-            string pattern1 = "\\d{1,2}[\\.\\-\\/]\\w+[\\.\\-\\/]\\d{4}";
-          DateTime Last_ClosingDate=  lastClosingDate();
+            string datePattern = "\\d{1,2}[\\.\\-\\/]\\w+[\\.\\-\\/]\\d{4}";
+            DateTime closingDate = lastClosingDate();
             // The text is lowered before matching; TryParse uses the current culture, so
             // 05/01/2020 may read as May or January.
-            foreach (Match m in Regex.Matches(strSql.ToLower(), pattern1))
+            foreach (Match m in Regex.Matches(strSql.ToLower(), datePattern))
             {
                 DateTime parsedDate;
                 if (DateTime.TryParse(m.ToString(), out parsedDate))
                 {
                     // Equal to the closing date also fails, so only dates strictly after it are
                     // allowed.
-                    if (parsedDate <= Last_ClosingDate)
+                    if (parsedDate <= closingDate)
                          failDate = true;
                 }
             }
