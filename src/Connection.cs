@@ -55,8 +55,7 @@ namespace ProcurementManagment
             {
                 // Statements naming any date on or before the last closing date are not run and
                 // return -1.
-                bool failDate = checkClosingDate(strSql);
-                if (failDate == false)
+                if (!checkClosingDate(strSql))
                 {
 
                     if (!(conObject.State == ConnectionState.Open))
@@ -100,20 +99,20 @@ namespace ProcurementManagment
         private static DateTime lastClosingDate()
         {
 
-            object lastClosingDate = executeScalarQuery("Select max(closingDate) from closingEntry");
+            string lastClosingDate = executeScalarQuery("Select max(closingDate) from closingEntry");
             // With no closing entry, max() yields DBNull, which executeScalarQuery returns as an
             // empty string, so every parsed date passes.
             if (lastClosingDate == null)
             {
                 return DateTime.MinValue;
             }
-            else if (lastClosingDate.ToString() == "")
+            else if (lastClosingDate == "")
             {
                 return DateTime.MinValue;
             }
             else
             {
-                return DateTime.Parse(lastClosingDate.ToString());
+                return DateTime.Parse(lastClosingDate);
             }
         }
        internal static DataTable executeQuery(string strSql)

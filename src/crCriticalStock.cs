@@ -194,8 +194,7 @@ public class CachedcrCriticalStock : Component, ICachedReport
 	/// </summary>
 	public virtual string GetCustomizedCacheKey(RequestContext request)
 	{ 
-		string key = null;
-		return key;
+		return null;
 	}
 }
 
